@@ -169,7 +169,7 @@ namespace RemoteConsoleViewer
             IPlatformDocument defaultPlatformDocument;
 
             if (_remoteConsoleViewerSettings.ConnectionSettings.AutoConnectToRagConnections)
-                defaultPlatformDocument = _gameDocumentCreationService.GetActiveRagPlatformDocument(useDefaultSession: true);
+                defaultPlatformDocument = _gameDocumentCreationService.GetActiveRagPlatformDocument(showUiIfNoneFound: true);
             else
                 defaultPlatformDocument = _gameDocumentCreationService.GetActivePlatformDocument();
 

@@ -75,7 +75,7 @@ namespace RemoteConsoleViewer
                 
             // Reached only when not connected, auto-connect is on and the user is not choosing a
             // session by hand.
-            _mainWindowViewModel.PlatformDocument = _gameDocumentCreationService.GetActiveRagPlatformDocument(useDefaultSession: false);
+            _mainWindowViewModel.PlatformDocument = _gameDocumentCreationService.GetActiveRagPlatformDocument(showUiIfNoneFound: false);
         }
 
         #endregion IConnectionEvents

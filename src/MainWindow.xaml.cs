@@ -13,8 +13,6 @@ using RSG.Base.Extensions;
 using RSG.Base.Logging;
 using RSG.Editor;
 using RSG.Editor.Controls;
-using RSG.Editor.Controls.Dock.Services;
-using RSG.Editor.Controls.Helpers;
 using RSG.Editor.Controls.XboxRemoteViewer;
 using RSG.Editor.Extensions;
 using RSG.Editor.SharedCommands;

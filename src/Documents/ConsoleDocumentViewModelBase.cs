@@ -19,7 +19,7 @@ namespace RemoteConsoleViewer.Documents
     {
         private readonly StreamSettings _streamSettings;
         private readonly GamepadSettings _gamepadSettings;
-        private readonly IInputService _connectionWrapper;
+        private readonly InputServiceConnectionDecorator _connectionWrapper;
 
         protected ConsoleDocumentViewModelBase(IRemoteConnection remoteConnection, ConsoleSettings consoleSettings)
         {

@@ -15,5 +15,10 @@ namespace RemoteConsoleViewer.Services
         /// The platform is connected using a per platform ConsoleTarget instance.
         /// </summary>
         ConsoleTarget,
+
+        /// <summary>
+        /// The platform is shown from a recording of its stream rather than from a live device.
+        /// </summary>
+        Recording,
     }
 }

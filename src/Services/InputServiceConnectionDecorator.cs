@@ -5,7 +5,6 @@ using RemoteConsoleViewer.Documents;
 using RSG.Editor.Controls.ConsoleRemoteViewer;
 using RSG.Editor.Controls.ConsoleRemoteViewer.Input;
 using RSG.Rag.Contracts.Data;
-using RSG.Rag.Contracts.Extensions;
 
 namespace RemoteConsoleViewer.Services
 {

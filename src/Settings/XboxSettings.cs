@@ -1,5 +1,4 @@
 using System;
-using RemoteConsoleViewer.Settings.Interfaces;
 using RSG.Editor.Controls.ConsoleRemoteViewer.Input;
 using RSG.Editor.Controls.Settings;
 
