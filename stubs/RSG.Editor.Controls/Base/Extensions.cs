@@ -8,9 +8,6 @@ using System.Net;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Reflection;
-using System.Windows;
-using System.Windows.Media;
-using System.Windows.Media.Imaging;
 using System.Xml.Linq;
 
 namespace RSG.Base.Extensions
@@ -120,7 +117,8 @@ namespace RSG.Base.Extensions
 namespace RSG.Base.Attributes
 {
     /// <summary>
-    /// Gives an enum value a small icon: a square that shows the given short label.
+    /// Gives an enum value a small icon that shows the given short label; the icon itself is
+    /// drawn by the GetIcon extension in RSG.Editor.Extensions.
     /// </summary>
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class DisplayIconAttribute : Attribute
@@ -131,25 +129,5 @@ namespace RSG.Base.Attributes
         }
 
         public string Label { get; }
-
-        /// <summary>
-        /// Draws the 16x16 icon; it is frozen, so any thread may use it.
-        /// </summary>
-        public BitmapSource GetIcon()
-        {
-            DrawingVisual visual = new DrawingVisual();
-            using (DrawingContext context = visual.RenderOpen())
-            {
-                context.DrawRectangle(Brushes.DimGray, null, new Rect(0, 0, 16, 16));
-                FormattedText text = new FormattedText(Label ?? String.Empty, CultureInfo.InvariantCulture,
-                    FlowDirection.LeftToRight, new Typeface("Segoe UI"), 7, Brushes.White, 1.0);
-                context.DrawText(text, new Point((16 - text.Width) / 2, (16 - text.Height) / 2));
-            }
-
-            RenderTargetBitmap bitmap = new RenderTargetBitmap(16, 16, 96, 96, PixelFormats.Pbgra32);
-            bitmap.Render(visual);
-            bitmap.Freeze();
-            return bitmap;
-        }
     }
 }
