@@ -104,7 +104,11 @@ namespace RSG.Editor.Controls.ConsoleRemoteViewer
         public IPAddress LocalIpAddress
         {
             get => _localIpAddress;
-            set => SetProperty(ref _localIpAddress, value ?? IPAddressExtensions.GetLocalIPAddress(), nameof(LocalIpAddress));
+            set
+            {
+                IPAddress address = value ?? IPAddressExtensions.GetLocalIPAddress();
+                SetProperty(ref _localIpAddress, address, nameof(LocalIpAddress));
+            }
         }
 
         /// <summary>
@@ -136,7 +140,9 @@ namespace RSG.Editor.Controls.ConsoleRemoteViewer
         public void SendMouseEvent(int buttons, int x, int y, int wheel, int width, int height)
         {
             Send(String.Format(
-                CultureInfo.InvariantCulture, "mouse buttons {0} at {1},{2} of {3}x{4} wheel {5}", buttons, x, y, width, height, wheel));
+                CultureInfo.InvariantCulture,
+                "mouse buttons {0} at {1},{2} of {3}x{4} wheel {5}",
+                buttons, x, y, width, height, wheel));
         }
 
         private void Send(string message)

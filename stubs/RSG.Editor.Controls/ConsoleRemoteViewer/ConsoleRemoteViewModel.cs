@@ -127,8 +127,8 @@ namespace RSG.Editor.Controls.ConsoleRemoteViewer
         {
             if (target == null || _disposed)
             {
-                _log.ToolExceptionAsWarningCtx(
-                    "Remote view", null, target == null ? "Play was given no console." : "Play was called after Dispose.");
+                string reason = target == null ? "Play was given no console." : "Play was called after Dispose.";
+                _log.ToolExceptionAsWarningCtx("Remote view", null, reason);
                 return false;
             }
 
@@ -157,9 +157,8 @@ namespace RSG.Editor.Controls.ConsoleRemoteViewer
             _streamingTarget = target;
             CurrentFrame = frame;
             _frameTimer.Start();
-            _log.MessageCtx(
-                "Remote view",
-                "Streaming " + target.AliasName + " (" + target.IpAddress + ")" + (pauseSeekToEnd ? ", paused at the end" : "") + ".");
+            string paused = pauseSeekToEnd ? ", paused at the end" : "";
+            _log.MessageCtx("Remote view", "Streaming " + target.AliasName + " (" + target.IpAddress + ")" + paused + ".");
             return true;
         }
 
@@ -216,7 +215,8 @@ namespace RSG.Editor.Controls.ConsoleRemoteViewer
             }
             catch (Exception ex)
             {
-                _log.ToolExceptionAsWarningCtx("Remote view", ex, "Lost a frame from " + _streamingTarget.AliasName + ".");
+                string message = "Lost a frame from " + _streamingTarget.AliasName + ".";
+                _log.ToolExceptionAsWarningCtx("Remote view", ex, message);
             }
         }
     }

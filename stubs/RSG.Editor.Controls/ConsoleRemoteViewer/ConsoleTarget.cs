@@ -95,29 +95,28 @@ namespace RSG.Editor.Controls.ConsoleRemoteViewer
                     LinearGradientMode.ForwardDiagonal))
                 using (Font titleFont = new Font(FontFamily.GenericSansSerif, 72, FontStyle.Bold, GraphicsUnit.Pixel))
                 using (Font textFont = new Font(FontFamily.GenericSansSerif, 36, FontStyle.Regular, GraphicsUnit.Pixel))
-                using (StringFormat centred = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center })
+                using (StringFormat centred = new StringFormat())
                 {
+                    centred.Alignment = StringAlignment.Center;
+                    centred.LineAlignment = StringAlignment.Center;
                     graphics.TextRenderingHint = TextRenderingHint.AntiAlias;
                     graphics.FillRectangle(background, 0, 0, FrameWidth, FrameHeight);
-                    graphics.DrawString(AliasName, titleFont, Brushes.White, new RectangleF(0, 180, FrameWidth, 120), centred);
-
                     string details = String.Format(
                         CultureInfo.InvariantCulture, "{0}  {1} (dev {2})", Platform.PlatformToFriendlyName(), IpAddress, DevIpAddress);
+                    string time = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+                    graphics.DrawString(AliasName, titleFont, Brushes.White, new RectangleF(0, 180, FrameWidth, 120), centred);
                     graphics.DrawString(details, textFont, Brushes.LightGray, new RectangleF(0, 320, FrameWidth, 60), centred);
-                    graphics.DrawString(
-                        DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture),
-                        titleFont,
-                        Brushes.White,
-                        new RectangleF(0, 420, FrameWidth, 120),
-                        centred);
+                    graphics.DrawString(time, titleFont, Brushes.White, new RectangleF(0, 420, FrameWidth, 120), centred);
                 }
 
                 BitmapData data = bitmap.LockBits(
                     new Rectangle(0, 0, FrameWidth, FrameHeight), ImageLockMode.ReadOnly, PixelFormat.Format32bppPArgb);
                 try
                 {
+                    // Create copies the pixels, so the GDI+ bitmap can go.
                     BitmapSource frame = BitmapSource.Create(
-                        FrameWidth, FrameHeight, 96, 96, PixelFormats.Pbgra32, null, data.Scan0, data.Stride * FrameHeight, data.Stride);
+                        FrameWidth, FrameHeight, 96, 96, PixelFormats.Pbgra32, null,
+                        data.Scan0, data.Stride * FrameHeight, data.Stride);
                     frame.Freeze();
                     return frame;
                 }

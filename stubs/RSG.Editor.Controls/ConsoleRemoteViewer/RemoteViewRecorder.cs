@@ -105,8 +105,8 @@ namespace RSG.Editor.Controls.ConsoleRemoteViewer
             IConsoleTarget target = _viewModel.StreamingTarget;
             if (target == null || IsRecording || IsProcessingVideo)
             {
-                _log.ToolExceptionAsWarningCtx(
-                    "Recorder", null, "Cannot record to " + path + ": " + (target == null ? "nothing is streaming." : "a recording is under way."));
+                string reason = target == null ? "nothing is streaming." : "a recording is under way.";
+                _log.ToolExceptionAsWarningCtx("Recorder", null, "Cannot record to " + path + ": " + reason);
                 return Task.FromResult(false);
             }
 
@@ -118,8 +118,9 @@ namespace RSG.Editor.Controls.ConsoleRemoteViewer
 
             if (MaxRecordingDuration.HasValue)
             {
+                TimeSpan limit = MaxRecordingDuration.Value < TimeSpan.Zero ? TimeSpan.Zero : MaxRecordingDuration.Value;
                 _durationLimit = new CancellationTokenSource();
-                StopAfter(MaxRecordingDuration.Value, _durationLimit.Token);
+                StopAfter(limit, _durationLimit.Token);
             }
 
             return Task.FromResult(true);
@@ -166,9 +167,11 @@ namespace RSG.Editor.Controls.ConsoleRemoteViewer
                     File.WriteAllText(path, text);
                 });
                 saved = true;
-                _log.MessageCtx("Recorder", "Saved " + length.TotalSeconds.ToString("0.#", CultureInfo.InvariantCulture) + "s recording to " + path + ".");
+                string seconds = length.TotalSeconds.ToString("0.#", CultureInfo.InvariantCulture);
+                _log.MessageCtx("Recorder", "Saved a " + seconds + " s recording to " + path + ".");
             }
-            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException || ex is ArgumentException || ex is NotSupportedException)
+            catch (Exception ex) when (
+                ex is IOException || ex is UnauthorizedAccessException || ex is ArgumentException || ex is NotSupportedException)
             {
                 saved = false;
                 _log.ToolExceptionCtx("Recorder", ex, "Could not save the recording to " + path + ".");

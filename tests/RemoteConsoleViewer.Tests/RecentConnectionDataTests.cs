@@ -1,0 +1,35 @@
+using System.Net;
+using RemoteConsoleViewer.Services;
+using RSG.Editor.Controls.ConsoleRemoteViewer;
+using RSG.Platform;
+using Xunit;
+
+namespace RemoteConsoleViewer.Tests
+{
+    /// <summary>
+    /// Recent connections, as the recent list stores them.
+    /// </summary>
+    public class RecentConnectionDataTests
+    {
+        private static ConsoleRemoteConnection CreateDevKitConnection()
+        {
+            return new ConsoleRemoteConnection(
+                new ConsoleTarget(Platform.Prospero, "ps5-kit", IPAddress.Parse("127.0.0.12"), IPAddress.Parse("127.0.0.22")));
+        }
+
+        [Fact]
+        public void ARecentConnectionSurvivesTheRoundTripThroughItsMruStrings()
+        {
+            ConsoleRemoteConnection connection = CreateDevKitConnection();
+            RecentConnectionData recent = new RecentConnectionData(connection);
+
+            string[] mruData = recent.ToMruData();
+            RecentConnectionData rebuilt = new RecentConnectionData(mruData);
+
+            Assert.Equal(recent, rebuilt);
+            Assert.True(recent.Equals(mruData));
+            Assert.True(rebuilt.Equals(connection));
+            Assert.Equal(recent.DisplayName, rebuilt.DisplayName);
+        }
+    }
+}
