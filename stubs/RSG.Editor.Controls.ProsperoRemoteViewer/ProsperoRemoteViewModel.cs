@@ -10,45 +10,14 @@ namespace RSG.Editor.Controls.ProsperoRemoteViewer
     /// <summary>
     /// Streams the screen of a PS5 dev kit.
     /// </summary>
-    public class ProsperoRemoteViewModel : ConsoleRemoteViewModel
+    public class ProsperoRemoteViewModel : PlayStationRemoteViewModel
     {
-        private bool _skipBandwidthTest;
-        private bool _adaptiveStreaming;
-        private bool _remoteViewOnly;
-
         /// <summary>
         /// Creates a viewer that logs to the given log.
         /// </summary>
         public ProsperoRemoteViewModel(ILog log)
             : base(log)
         {
-        }
-
-        /// <summary>
-        /// Whether streaming starts without first measuring the bandwidth.
-        /// </summary>
-        public bool SkipBandwidthTest
-        {
-            get => _skipBandwidthTest;
-            set => SetProperty(ref _skipBandwidthTest, value, nameof(SkipBandwidthTest));
-        }
-
-        /// <summary>
-        /// Whether the stream quality follows the available bandwidth.
-        /// </summary>
-        public bool AdaptiveStreaming
-        {
-            get => _adaptiveStreaming;
-            set => SetProperty(ref _adaptiveStreaming, value, nameof(AdaptiveStreaming));
-        }
-
-        /// <summary>
-        /// Whether the stream is watched only, without sending input.
-        /// </summary>
-        public bool RemoteViewOnly
-        {
-            get => _remoteViewOnly;
-            set => SetProperty(ref _remoteViewOnly, value, nameof(RemoteViewOnly));
         }
 
         /// <summary>

@@ -104,12 +104,15 @@ namespace RSG.Base.Extensions
     public static class EnumExtensions
     {
         /// <summary>
-        /// The attribute of the given type on the enum value's field, or null.
+        /// The attribute of the given type on the enum value's field, or null; for a value with
+        /// aliases, the first of its fields that has one.
         /// </summary>
         public static T GetAttributeOfType<T>(this Enum value) where T : Attribute
         {
-            FieldInfo field = value.GetType().GetField(value.ToString());
-            return field?.GetCustomAttribute<T>();
+            return value.GetType().GetFields(BindingFlags.Public | BindingFlags.Static)
+                .Where(f => value.Equals(f.GetValue(null)))
+                .Select(f => f.GetCustomAttribute<T>())
+                .FirstOrDefault(a => a != null);
         }
     }
 }
