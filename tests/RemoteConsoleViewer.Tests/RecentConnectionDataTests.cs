@@ -1,3 +1,4 @@
+using System;
 using System.Net;
 using RemoteConsoleViewer.Services;
 using RSG.Editor.Controls.ConsoleRemoteViewer;
@@ -30,6 +31,16 @@ namespace RemoteConsoleViewer.Tests
             Assert.True(recent.Equals(mruData));
             Assert.True(rebuilt.Equals(connection));
             Assert.Equal(recent.DisplayName, rebuilt.DisplayName);
+        }
+
+        [Fact]
+        public void MruDataOfTheWrongLengthOrWithABadAddressThrows()
+        {
+            string[] mruData = new RecentConnectionData(CreateDevKitConnection()).ToMruData();
+
+            Assert.Throws<ArgumentException>(() => new RecentConnectionData(new[] { mruData[0] }));
+            mruData[1] = "not-an-address";
+            Assert.ThrowsAny<Exception>(() => new RecentConnectionData(mruData));
         }
     }
 }
