@@ -47,7 +47,7 @@ namespace RSG.Base.Logging
     /// <summary>
     /// Appends timestamped lines to a file and to <see cref="Trace"/>.
     /// </summary>
-    public class FileLog : ILog
+    internal class FileLog : ILog
     {
         private readonly object _syncRoot = new object();
         private readonly string _path;
@@ -88,7 +88,7 @@ namespace RSG.Base.Logging
     /// The logging service of the application; its log is RemoteConsoleViewer.log in the
     /// persistent folder.
     /// </summary>
-    public class LoggingService : ILoggingService
+    internal class LoggingService : ILoggingService
     {
         private static readonly Lazy<ILog> Log =
             new Lazy<ILog>(() => new FileLog(Path.Combine(StandInPaths.PersistentFolder, "RemoteConsoleViewer.log")));

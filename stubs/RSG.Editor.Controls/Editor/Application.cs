@@ -50,7 +50,7 @@ namespace RSG.Editor
     /// <summary>
     /// The common dialogs, over the Win32 dialogs.
     /// </summary>
-    public class CommonDialogService : ICommonDialogService
+    internal class CommonDialogService : ICommonDialogService
     {
         public bool ShowSaveFile(string directory, string filename, string filter, int filterIndex, out string destination)
         {
@@ -196,7 +196,7 @@ namespace RSG.Editor.Controls
         /// <summary>
         /// The folder that settings, recent items and the layout are kept in.
         /// </summary>
-        public static string PersistentFolder => StandInPaths.PersistentFolder;
+        private static string PersistentFolder => StandInPaths.PersistentFolder;
 
         /// <summary>
         /// Whether the main window's placement is kept across runs.

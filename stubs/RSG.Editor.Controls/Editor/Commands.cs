@@ -192,7 +192,7 @@ namespace RSG.Editor
     /// <summary>
     /// A toolbar of the main window.
     /// </summary>
-    public class CommandToolbar
+    internal class CommandToolbar
     {
         internal CommandToolbar(int band, int index, string name, Guid id)
         {
@@ -227,15 +227,15 @@ namespace RSG.Editor
         /// </summary>
         public static Guid FileMenuId { get; } = new Guid("3A1B9C58-2C6E-4F0E-9C4A-6B3E0F1D2A01");
 
-        public static event EventHandler<CommandToolbar> ToolbarAdded;
+        internal static event EventHandler<CommandToolbar> ToolbarAdded;
 
-        public static event EventHandler<CommandBarItem> ItemAdded;
+        internal static event EventHandler<CommandBarItem> ItemAdded;
 
-        public static event EventHandler<CommandBarItem> ItemRemoved;
+        internal static event EventHandler<CommandBarItem> ItemRemoved;
 
-        public static IReadOnlyList<CommandToolbar> Toolbars => ToolbarList;
+        internal static IReadOnlyList<CommandToolbar> Toolbars => ToolbarList;
 
-        public static IReadOnlyList<CommandBarItem> Items => ItemList;
+        internal static IReadOnlyList<CommandBarItem> Items => ItemList;
 
         public static void AddToolbar(int band, int index, string name, Guid id)
         {
@@ -272,7 +272,7 @@ namespace RSG.Editor
         /// <summary>
         /// The definition that an action keeps for the command, or null.
         /// </summary>
-        public static CommandDefinition GetDefinition(RoutedCommand command)
+        internal static CommandDefinition GetDefinition(RoutedCommand command)
         {
             return Definitions.TryGetValue(command, out CommandDefinition definition) ? definition : null;
         }

@@ -183,7 +183,7 @@ namespace RSG.Telemetry.ElasticSearch5
     /// <summary>
     /// Appends each item as one line: its time, name and properties.
     /// </summary>
-    public class FileTelemetryChannel : ITelemetryChannel
+    internal class FileTelemetryChannel : ITelemetryChannel
     {
         private readonly object _syncRoot = new object();
         private readonly string _path;
