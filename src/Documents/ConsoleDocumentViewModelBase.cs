@@ -15,7 +15,7 @@ namespace RemoteConsoleViewer.Documents
     /// Base document for one console connection. It builds the input decorator chain, pushes the
     /// saved stream and gamepad settings into the viewer, and writes user changes back to them.
     /// </summary>
-    internal abstract class ConsoleDocumentViewModelBase : NotifyPropertyChangedBase, IPlatformDocument
+    internal abstract class ConsoleDocumentViewModelBase : NotifyPropertyChangedBase, IPlatformDocument, IDisposable
     {
         private readonly StreamSettings _streamSettings;
         private readonly GamepadSettings _gamepadSettings;
