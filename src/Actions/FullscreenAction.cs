@@ -16,7 +16,7 @@ namespace RemoteConsoleViewer.Actions
 
         protected override bool CanExecute()
         {
-            return TypedDataContext.IsConnectedToSession;
+            return _isFullscreen || TypedDataContext.IsConnectedToSession;
         }
 
         protected override void Execute()
