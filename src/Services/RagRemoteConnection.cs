@@ -26,9 +26,10 @@ namespace RemoteConsoleViewer.Services
         public IPAddress IpAddress => RagGameConnection.GameIP;
 
         /// <summary>
-        /// IP address for the IP stack that the console is currently connected to.
+        /// IP address for the IP stack that the console is currently connected to; the game's
+        /// address while no console target has been linked.
         /// </summary>
-        public IPAddress DevIpAddress => Target?.DevIpAddress;
+        public IPAddress DevIpAddress => Target?.DevIpAddress ?? RagGameConnection.GameIP;
 
         /// <summary>
         /// IP address for the local machine. This is used to locate the pipe service responsible for updating screenshots.

@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Net;
 using RemoteConsoleViewer.Services;
 using RSG.Editor.Controls.ConsoleRemoteViewer;
 using RSG.Platform;
+using RSG.Rag.Contracts.Data;
 using Xunit;
 
 namespace RemoteConsoleViewer.Tests
@@ -31,6 +33,24 @@ namespace RemoteConsoleViewer.Tests
             Assert.True(recent.Equals(mruData));
             Assert.True(rebuilt.Equals(connection));
             Assert.Equal(recent.DisplayName, rebuilt.DisplayName);
+        }
+
+        [Fact]
+        public void ARagGameWithNoLinkedDevKitIsKeptAndMatchedByItsGameAddress()
+        {
+            RagRemoteConnection connection = new RagRemoteConnection(new GameConnection
+            {
+                GameIP = IPAddress.Parse("127.0.0.23"),
+                RagProxyIP = IPAddress.Loopback,
+                Platform = "Prospero",
+            });
+            HashSet<RecentConnectionData> recent = new HashSet<RecentConnectionData>();
+
+            Assert.True(recent.Add(new RecentConnectionData(connection)));
+            RecentConnectionData rebuilt = new RecentConnectionData(new RecentConnectionData(connection).ToMruData());
+
+            Assert.Contains(rebuilt, recent);
+            Assert.True(rebuilt.Equals(connection));
         }
 
         [Fact]
