@@ -55,9 +55,12 @@ namespace RemoteConsoleViewer.Actions
             if (recorder.IsRecording)
             {
                 await screenshotSvc.StopRecordingStreamAsync();
+                _activatedRecording = false;
             }
             else
             {
+                // A timed recording leaves its cap on the recorder; a manual one has none.
+                recorder.MaxRecordingDuration = null;
                 var result = await screenshotSvc.StartRecordingStreamAsync();
                 // A failed start leaves the action marked as not owning the recording.
                 _activatedRecording = result;
