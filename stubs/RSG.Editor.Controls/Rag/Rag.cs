@@ -239,6 +239,13 @@ namespace RSG.Rag.Clients
                 throw new CommunicationObjectAbortedException("The input client is closed.");
             }
 
+            // Like a real client, it fails once its game has gone from the proxy.
+            if (!DevKitFile.Read().Any(e => !e.IsTarget && e.Ip.Equals(_connection.GameIP) && e.PlatformName == _connection.Platform))
+            {
+                State = CommunicationState.Faulted;
+                throw new CommunicationException("The game at " + _connection.GameIP + " is no longer running.");
+            }
+
             _log.MessageCtx("RAG input " + _connection.GameIP, message);
         }
     }
