@@ -433,6 +433,14 @@ namespace RSG.Editor.Controls
             }
         }
 
+        /// <summary>
+        /// Empties the list; its watchers see a reset.
+        /// </summary>
+        public void Clear()
+        {
+            _items.Clear();
+        }
+
         public XElement ToXml()
         {
             return new XElement("List", new XAttribute("Id", Id),
