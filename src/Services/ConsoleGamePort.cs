@@ -393,7 +393,7 @@ namespace RemoteConsoleViewer.Services
 
         /// <summary>
         /// Sends key-up for every key last seen down, so the console does not keep keys held after
-        /// focus moves elsewhere.
+        /// focus moves elsewhere, then forgets them, as their key-ups will not reach this control.
         /// </summary>
         private void ConsoleGamePort_OnLostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
         {
@@ -404,6 +404,8 @@ namespace RemoteConsoleViewer.Services
                     SendKeyboardEvent(KeyboardEvent.KEYUP, keyState.Key);
                 }
             }
+
+            this._lastKeyIsDownStates.Clear();
         }
 
         #endregion Methods
