@@ -147,7 +147,7 @@ namespace RemoteConsoleViewer.Services
                 try
                 {
                     // Only RAG discovery is guarded; an exception from a console-manager query
-                    // ends the task and the dialog is never closed by it.
+                    // ends the task, and the continuation below then closes the dialog.
                     syncViewModel.SetState(StringDictionary.RAG);
 
                     IEnumerable<GameConnection> connections = RagClientFactory.GetGameConnections(_ragProxyIp)
@@ -195,6 +195,7 @@ namespace RemoteConsoleViewer.Services
                 return remoteConnections;
             });
             thread.Start();
+            thread.ContinueWith(t => syncView.CloseDialog(), TaskContinuationOptions.OnlyOnFaulted);
             syncView.ShowDialog();
             return thread;
         }
