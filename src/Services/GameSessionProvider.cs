@@ -120,10 +120,18 @@ namespace RemoteConsoleViewer.Services
 
         /// <summary>
         /// Stores the list of available RAG and Target Manager game sessions in for later retrieval.
+        /// Returns once discovery has finished; if it fails, the previous list is kept.
         /// </summary>
-        public async void RefreshConnections()
+        public void RefreshConnections()
         {
-            _connections = await GetRemoteConnections();
+            try
+            {
+                _connections = GetRemoteConnections().GetAwaiter().GetResult();
+            }
+            catch (Exception ex)
+            {
+                _log.ToolExceptionAsWarningCtx("GameSessionProvider", ex, "Exception trying to get remote connections.");
+            }
             return;
         }
 
