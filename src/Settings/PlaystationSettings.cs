@@ -111,9 +111,9 @@ namespace RemoteConsoleViewer.Settings
     /// </summary>
     private void RegisterSettings()
     {
-      // Defaults: remote view only off, bandwidth check skipped, adaptive streaming off.
+      // Defaults: remote view only off, bandwidth check run, adaptive streaming off.
       _settingsStore.RegisterSetting(RemoteViewOnlyKey, false);
-      _settingsStore.RegisterSetting(SkipBandwidthCheckKey, true);
+      _settingsStore.RegisterSetting(SkipBandwidthCheckKey, false);
       _settingsStore.RegisterSetting(EnableAdaptiveStreamingKey, false);
     }
 
