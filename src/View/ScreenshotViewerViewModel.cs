@@ -62,6 +62,11 @@ namespace RemoteConsoleViewer.View
         private Platform _lastPlatform;
 
         private bool _showLoadingBar;
+
+        /// <summary>
+        /// Guards the check and set of the loading bar, so only one capture runs at a time.
+        /// </summary>
+        private readonly object _screenshotLock = new object();
         #endregion // Fields
 
         #region Properties
@@ -177,18 +182,25 @@ namespace RemoteConsoleViewer.View
         #endregion // Constructor(s)
 
         #region Methods
-        public void TakeScreenshot()
+        /// <summary>
+        /// Returns true only when a new image was captured.
+        /// </summary>
+        public bool TakeScreenshot()
         {
-            // Acts as a re-entrancy guard so overlapping requests, such as repeated quick-save
-            // clicks, return without taking a second capture.
-            if (_showLoadingBar)
-                return;
+            IConsoleTarget target;
+            lock (_screenshotLock)
+            {
+                // Acts as a re-entrancy guard so overlapping requests, such as repeated quick-save
+                // clicks, return without taking a second capture.
+                if (_showLoadingBar)
+                    return false;
 
-            IConsoleTarget target = _mainWindowViewModel.PlatformDocument?.Target;
-            if (target == null)
-                return;
+                target = _mainWindowViewModel.PlatformDocument?.Target;
+                if (target == null)
+                    return false;
 
-            ShowLoadingBar = true;
+                ShowLoadingBar = true;
+            }
             try
             {
                 // Clearing first means a failed capture leaves no image shown instead of the
@@ -198,10 +210,12 @@ namespace RemoteConsoleViewer.View
                 // The platform is recorded only after a successful capture and later names files
                 // saved with Save As.
                 _lastPlatform = target.Platform;
+                return Bitmap != null;
             }
             catch(Exception ex)
             {
                 _log.ToolExceptionCtx("ScreenshotViewer", ex, "Failed to copy screenshot to the clipboard.");
+                return false;
             }
             finally
             {
@@ -219,15 +233,15 @@ namespace RemoteConsoleViewer.View
         }
 
         /// <summary>
-        /// The callback runs on the worker thread after the capture, even when capture failed or
-        /// was skipped, so it must handle a null or stale Bitmap.
+        /// The callback runs on the worker thread after the capture, and only when a new image was
+        /// captured.
         /// </summary>
         public async void TakeScreenshotAsyncJob(Action screenshotCompleteAction)
         {
             await Task.Run(() =>
             {
-                TakeScreenshot();
-                screenshotCompleteAction.Invoke();
+                if (TakeScreenshot())
+                    screenshotCompleteAction.Invoke();
             });
         }
 
