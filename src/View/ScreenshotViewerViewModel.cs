@@ -500,9 +500,8 @@ namespace RemoteConsoleViewer.View
 
         private static BitmapEncoder GetEncoderForExtension(string extension)
         {
-            // The match is case-sensitive, so an upper-case extension such as .PNG gets no
-            // encoder.
-            switch (extension)
+            // The match ignores case, so an upper-case extension such as .PNG gets its encoder.
+            switch (extension.ToLowerInvariant())
             {
                 case ".bmp":
                     return new BmpBitmapEncoder();
