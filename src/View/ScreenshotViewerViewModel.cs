@@ -489,9 +489,9 @@ namespace RemoteConsoleViewer.View
         private static string GetUniqueFileName(Platform platform, string ext)
         {
             string platformPrefix = platform.PlatformToRagebuilderPlatform();
-            // hh is a 12-hour clock, so captures twelve hours apart within a day share a time
-            // part, for example 20240101_013000123.
-            string time = String.Format("{0:yyyyMMdd_hhmmssfff}", DateTime.Now);
+            // HH is a 24-hour clock, so names sort in capture order, for example
+            // 20240101_133000123.
+            string time = String.Format("{0:yyyyMMdd_HHmmssfff}", DateTime.Now);
 
             // The whole name is lowercased, giving for example a platform prefix, underscore,
             // timestamp and .png.
