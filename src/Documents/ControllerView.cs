@@ -10,14 +10,25 @@ namespace RemoteConsoleViewer.Documents
     {
         /// <summary>
         /// Forwards whether the application is active to the view model as gamepad focus. It
-        /// subscribes to Application events and never unsubscribes, so those events keep the
-        /// control alive.
+        /// subscribes to Application events while loaded, so a closed view is not kept alive.
         /// </summary>
         public ControllerView()
         {
             this.DataContextChanged += this.OnDataContextChanged;
+            this.Loaded += this.OnLoaded;
+            this.Unloaded += this.OnUnloaded;
+        }
+
+        private void OnLoaded(object sender, RoutedEventArgs e)
+        {
             Application.Current.Activated += this.OnActivated;
             Application.Current.Deactivated += this.OnDeactivated;
+        }
+
+        private void OnUnloaded(object sender, RoutedEventArgs e)
+        {
+            Application.Current.Activated -= this.OnActivated;
+            Application.Current.Deactivated -= this.OnDeactivated;
         }
 
         private void OnActivated(object sender, System.EventArgs e)
