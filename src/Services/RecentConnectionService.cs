@@ -160,9 +160,10 @@ namespace RemoteConsoleViewer.Services
 
         private String GetDisplayName()
         {
-            // Also used as the MRU item's key for removal, so two entries with the same platform,
-            // type and dev IP but different game IPs share one label.
-            return $"{ConnectionPlatform.PlatformToFriendlyName()} ({ConnectionType}) - IP: {DevIpAddress}";
+            // Also used as the MRU item's key, so a game IP other than the dev IP is shown too,
+            // giving entries that differ only in their game IP labels of their own.
+            string gameIp = GameIpAddress.Equals(DevIpAddress) ? "" : $", Game IP: {GameIpAddress}";
+            return $"{ConnectionPlatform.PlatformToFriendlyName()} ({ConnectionType}) - IP: {DevIpAddress}{gameIp}";
         }
     }
     /// <summary>
