@@ -115,7 +115,7 @@ namespace RemoteConsoleViewer.Documents
         /// </summary>
         protected void SetupRemoteViewer(ConsoleRemoteViewModel remoteViewer)
         {
-            ConsoleRemoteViewModel oldRemoveViewer = RemoteViewer;
+            ConsoleRemoteViewModel oldRemoteViewer = RemoteViewer;
             ConsoleRemoteInputManager oldRemoteInputManager = RemoteInputManager;
 
             RemoteViewer = remoteViewer;
@@ -137,7 +137,7 @@ namespace RemoteConsoleViewer.Documents
                 consoleStatusViewModel.SetupRemoteView(RemoteViewer);
             }
 
-            DisableStreamChangeMonitoring(oldRemoveViewer);
+            DisableStreamChangeMonitoring(oldRemoteViewer);
             DisableGamepadChangeMonitoring(oldRemoteInputManager);
 
             EnableStreamChangeMonitoring(RemoteViewer);
