@@ -88,7 +88,7 @@ namespace RemoteConsoleViewer.Documents
         }
 
         public const double DefaultAspectRatio = 16.0 / 9;
-        public const double DefaultXboxConsoleAspectRation = 16.0 / 9;
+        public const double DefaultXboxConsoleAspectRatio = 16.0 / 9;
 
         /// <summary>
         /// Clamps into 0..constrainedDimension, so clicks on the bars land on the nearest edge of
